@@ -1,0 +1,5 @@
+namespace DevExpress.HelpAssist {
+    public interface IBrowserStart {
+        void Start(string url);
+    }
+}

@@ -1,0 +1,7 @@
+namespace DevExpress.HelpAssist.TypeResolution
+{
+    public interface IHelpTypeResolutionService
+    {
+        ElementTypeInfo ResolveElementTypeByFullName(string fullName);
+    }
+}

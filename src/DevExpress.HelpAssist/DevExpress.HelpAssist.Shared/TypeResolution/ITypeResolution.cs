@@ -1,0 +1,9 @@
+using System;
+
+namespace DevExpress.HelpAssist.TypeResolution
+{
+    public interface ITypeResolution
+    {
+        Type FindType(string fullName); 
+    }
+}

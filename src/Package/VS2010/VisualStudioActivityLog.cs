@@ -1,0 +1,97 @@
+namespace DevExpress.Diagnostics
+{
+    using DevExpress.Notifications;
+    using Microsoft.VisualStudio.Shell.Interop;
+    using System;
+
+    public class VisulStudioActivityLog : ILogListener
+    {
+        private IVsActivityLog log;
+        private const string StrLogSource = "DevExpressMenu";
+        private const string StrRegKey = @"HKEY_CURRENT_USER\SOFTWARE\DevExpress\Notifications";
+        private const string StrKeyName = "CanUseActivityXml";
+        private string source;
+        private static VisulStudioActivityLog vsActivityLogListener;
+
+        private __ACTIVITYLOG_ENTRYTYPE GetActivityLogEntryType(LogLevel level)
+        {
+            switch (level)
+            {
+                case LogLevel.Info:
+                    return __ACTIVITYLOG_ENTRYTYPE.ALE_INFORMATION;
+
+                case LogLevel.Error:
+                    return __ACTIVITYLOG_ENTRYTYPE.ALE_ERROR;
+
+                case LogLevel.Warning:
+                    return __ACTIVITYLOG_ENTRYTYPE.ALE_WARNING;
+            }
+            return __ACTIVITYLOG_ENTRYTYPE.ALE_INFORMATION;
+        }
+
+        public static void Initialize(IVsActivityLog log)
+        {
+            Initialize(log, "DevExpressMenu");
+        }
+
+        public static void Initialize(IVsActivityLog log, string source)
+        {
+            if (vsActivityLogListener == null)
+            {
+                if (string.IsNullOrEmpty(source))
+                {
+                    source = "DevExpressMenu";
+                }
+                vsActivityLogListener = new VisulStudioActivityLog();
+                vsActivityLogListener.Start(log, source);
+                IRegistryService service = new RegistryServiceImpl();
+                string str = string.Empty;
+                if (service.TryGetLocalMachineStringValue(@"HKEY_CURRENT_USER\SOFTWARE\DevExpress\Notifications", "CanUseActivityXml", out str) && (str == "1"))
+                {
+                    Log.AddLogListener(vsActivityLogListener);
+                }
+            }
+        }
+
+        public void SendException(Exception exception)
+        {
+            if (((this.log != null) && (this.source != null)) && (exception != null))
+            {
+                try
+                {
+                    this.SendMessage(LogLevel.Error, exception.Message, new object[0]);
+                    this.SendMessage(LogLevel.Error, exception.Source, new object[0]);
+                    this.SendMessage(LogLevel.Error, exception.StackTrace, new object[0]);
+                    if (exception.InnerException != null)
+                    {
+                        this.SendException(exception.InnerException);
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            }
+        }
+
+        public void SendMessage(LogLevel level, string message, params object[] args)
+        {
+            if ((this.log != null) && (this.source != null))
+            {
+                try
+                {
+                    __ACTIVITYLOG_ENTRYTYPE logEntryType = this.GetActivityLogEntryType(level);
+                    int hr = this.log.LogEntry((uint) logEntryType, this.source, string.Format(message, args));
+                }
+                catch (Exception)
+                {
+                }
+            }
+        }
+
+        public void Start(IVsActivityLog log, string source)
+        {
+            this.log = log;
+            this.source = source;
+        }
+    }
+}
