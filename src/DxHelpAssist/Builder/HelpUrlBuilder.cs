@@ -145,7 +145,7 @@ namespace DevExpress.HelpAssist {
                 return null;
             }
             Log.SendInfo("Keyword: {0}", keyword);
-            if(elementType == ElementType.None) {
+            if(elementType == ElementType.Unknown) {
                 Log.SendInfo("Can not resolve element type {0}", keyword);
                 return keyword;
             }
@@ -224,7 +224,7 @@ namespace DevExpress.HelpAssist {
             HelpUrlInfo res = new HelpUrlInfo();
             res.Technology = args.Technology;
             res.PathToAPI = null;
-            if(args.ElementType == DevExpress.HelpAssist.TypeResolution.ElementType.None) {
+            if(args.ElementType == DevExpress.HelpAssist.TypeResolution.ElementType.Unknown) {
                 var resolution = typeResolution.ResolveElementTypeByFullName(args.Keyword);
                 string[] parameters = new string[0];
                 if(resolution != null) {

@@ -1,0 +1,7 @@
+namespace DevExpress.Diagnostics {
+    public enum LogLevel {
+        Info,
+        Error,
+        Warning
+    }
+}

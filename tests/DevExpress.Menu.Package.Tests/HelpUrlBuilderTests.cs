@@ -1,0 +1,76 @@
+using System.Linq;
+using DevExpress.HelpAssist;
+using DevExpress.HelpAssist.TypeResolution;
+using Xunit;
+
+namespace DevExpress.Menu.Package.Tests {
+    public class HelpUrlBuilderTests {
+        const string Utm = "?utm_source=visualstudio&utm_medium=DXHelpAssistant&utm_campaign=onlinehelp";
+
+        class Resolution : IHelpTypeResolutionService {
+            public ElementTypeInfo Info;
+            public string Asked;
+            public ElementTypeInfo ResolveElementTypeByFullName(string fullName) {
+                Asked = fullName;
+                return Info;
+            }
+        }
+
+        static string GetUrl(string keyword, ElementTypeInfo info, Resolution resolution = null) {
+            resolution = resolution ?? new Resolution();
+            resolution.Info = info;
+            HelpContext context = new HelpContext();
+            HelpContextAttribute attribute = new HelpContextAttribute { Name = "keyword" };
+            attribute.AddValues(new[] { "System.Object", keyword });
+            context.AddAttribute(attribute);
+            return new HelpUrlBuilder(resolution).GetHelpUrl(context);
+        }
+        static ElementTypeInfo Info(ElementType type, params string[] parameters) {
+            ElementTypeInfo info = ElementTypeInfo.Create(type, "/refs/DevExpress.XtraGrid.v19.1.dll");
+            info.AddParameterTypes(parameters);
+            return info;
+        }
+
+        [Fact]
+        public void TypeTakesItsTechnologyFromTheAssemblyFile() {
+            Assert.Equal("https://docs.devexpress.example/WindowsForms/DevExpress.Utils.Grid" + Utm,
+                GetUrl("DevExpress.Utils.Grid", Info(ElementType.Type)));
+        }
+
+        [Fact]
+        public void MembersCtorsAndUnresolvedElementsGetTheirPaths() {
+            Assert.Equal("https://docs.devexpress.example/WindowsForms/DevExpress.Utils.Grid.Fill(System.String-System.Int32)" + Utm,
+                GetUrl("DevExpress.Utils.Grid.Fill", Info(ElementType.Member, "System.String", "System.Int32")));
+            Assert.Equal("https://docs.devexpress.example/WindowsForms/DevExpress.Utils.Grid.-ctor" + Utm,
+                GetUrl("DevExpress.Utils.Grid.#ctor", Info(ElementType.Ctor)));
+            Assert.Equal("https://docs.devexpress.example/WPF/DevExpress.Xpf.Grid.GridControl" + Utm,
+                GetUrl("DevExpress.Xpf.Grid.GridControl", ElementTypeInfo.Create(ElementType.Unknown)));
+            Assert.Null(GetUrl("DevExpress.Utils.Grid", ElementTypeInfo.Create(ElementType.Unknown)));
+        }
+
+        [Fact]
+        public void ExplicitTechnologyAndElementTypeSkipResolution() {
+            Resolution resolution = new Resolution();
+            Assert.Equal("https://docs.devexpress.example/Dashboard/DevExpress.Utils.Grid" + Utm,
+                GetUrl("DevExpress.Utils.Grid;#Dashboard;Type", null, resolution));
+            Assert.Null(resolution.Asked);
+        }
+
+        [Fact]
+        public void NonDevExpressKeywordGivesNoUrl() {
+            Resolution resolution = new Resolution();
+            Assert.Null(GetUrl("System.Windows.Forms.Form", Info(ElementType.Type), resolution));
+            Assert.Null(resolution.Asked);
+        }
+
+        [Fact]
+        public void TypeNamesGiveMetadataNames() {
+            TypeName name;
+            Assert.True(TypeName.TryParse("DevExpress.Blazor.DxGrid<TItem, TKey>", out name));
+            Assert.Equal("DevExpress.Blazor.DxGrid`2", name.GetMetaDataName());
+            System.Collections.Generic.IEnumerable<TypeName> names;
+            Assert.True(TypeName.TryParseNames("System.Object DevExpress.Blazor.DxList<T>", out names));
+            Assert.Equal("DevExpress.Blazor.DxList`1", names.Last().GetMetaDataName());
+        }
+    }
+}
