@@ -6,6 +6,8 @@ using System.IO;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
+using DevExpress.Diagnostics;
+using DevExpress.HelpAssist;
 
 namespace DevExpress.Menu.Package
 {
@@ -53,13 +55,30 @@ namespace DevExpress.Menu.Package
 		public VSPackage() {
 		}
 
+		private DXHelpCommandHandler helpCommandHandler;
+
+		public void StartServices(IServiceProvider serviceProvider, IEnvDTEProvider dteProvider, IBrowserStart browserStart) {
+			VisulStudioActivityLog.Initialize(serviceProvider.GetService(typeof(SVsActivityLog)) as IVsActivityLog);
+			DXHelpCommandHandler.InitializeCommands(serviceProvider);
+			helpCommandHandler = new DXHelpCommandHandler();
+			helpCommandHandler.ServiceProvider = serviceProvider;
+			helpCommandHandler.DteProvider = dteProvider;
+			helpCommandHandler.BrowserStart = browserStart;
+			helpCommandHandler.OnlineHelpCheck = new DefaultOnlineHelpCheck();
+			helpCommandHandler.HelpUrlProvider = new DefaultHelpUrlProvider();
+			helpCommandHandler.Start();
+		}
+
 		protected override void Dispose(bool disposing)
 		{
+			if(helpCommandHandler != null)
+				helpCommandHandler.Stop();
 			base.Dispose(disposing);
 		}
 
 		protected override void Initialize() {
 			base.Initialize();
+			StartServices(this, new DefaultEnvDTEProvider(), new DefaultBrowserStart());
 		}
 	}
 
