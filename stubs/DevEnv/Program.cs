@@ -1,6 +1,7 @@
 // Entry of the Visual Studio stand-in:
-//   DevEnv [--version 16.0] [--reference DLL]... --f1 KEYWORD
-//   DevEnv [--version 16.0] [--reference DLL]... --command ID [ARGUMENT]
+//   DevEnv [--version 16.0] [--website] [--reference DLL]... --f1 KEYWORD
+//   DevEnv [--version 16.0] [--website] [--reference DLL]... --command ID [ARGUMENT]
+// --website: the project is a web site, with no code model and its references given by VsWebSite.
 using System;
 using System.Collections.Generic;
 using DevExpress.Menu.Package;
@@ -8,21 +9,28 @@ using Microsoft.VisualStudio.Shell.Interop;
 
 namespace DevEnv {
     static class Program {
+        const string StrUsage = "DevEnv [--version 16.0] [--website] [--reference DLL]... (--f1 KEYWORD | --command ID [ARGUMENT])";
         static int Main(string[] args) {
             string version = "16.0";
+            bool webSite = false;
             List<string> references = new List<string>();
             int index = 0;
-            for(; index + 1 < args.Length && args[index] != "--f1" && args[index] != "--command"; index += 2) {
+            for(; index + 1 < args.Length && args[index] != "--f1" && args[index] != "--command"; index++) {
                 if(args[index] == "--version")
-                    version = args[index + 1];
+                    version = args[++index];
+                else if(args[index] == "--reference")
+                    references.Add(args[++index]);
+                else if(args[index] == "--website")
+                    webSite = true;
                 else
-                    references.Add(args[index + 1]);
+                    break;
             }
-            if(index + 1 >= args.Length) {
-                Console.WriteLine("DevEnv [--version 16.0] [--reference DLL]... (--f1 KEYWORD | --command ID [ARGUMENT])");
+            if(index + 1 >= args.Length || (args[index] != "--f1" && args[index] != "--command")) {
+                Console.WriteLine(StrUsage);
                 return 1;
             }
             VisualStudio visualStudio = new VisualStudio(version, references);
+            visualStudio.WebSite = webSite;
             VSPackage package = new VSPackage();
             package.StartServices(visualStudio, visualStudio, visualStudio);
             if(args[index] == "--f1")

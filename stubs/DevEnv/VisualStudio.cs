@@ -29,20 +29,34 @@ namespace DevEnv {
             activityLog = new ComObject(typeof(IVsActivityLog)) {
                 { "LogEntry", args => Print("ActivityLog {0} {1}: {2}", (__ACTIVITYLOG_ENTRYTYPE)(uint)args[0], args[1], args[2]) }
             }.GetTransparentProxy();
-            dte = (DTE2)CreateDTE(version, references.Select(LoadReference).ToArray());
+            dte = (DTE2)CreateDTE(version, references.Select(FindReference).ToArray());
         }
         public string[] Keywords { get; set; }
+        public bool WebSite { get; set; }
 
-        static Assembly LoadReference(string path) {
-            return Assembly.LoadFrom(File.Exists(path) ? path : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, path));
+        static string FindReference(string path) {
+            return Path.GetFullPath(File.Exists(path) ? path : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, path));
         }
         static object Print(string format, params object[] args) {
             Console.WriteLine(format, args);
             return VSConstants.S_OK;
         }
-        object CreateDTE(string version, Assembly[] references) {
+        static object AssemblyReference(string path) {
+            return new ComObject(typeof(VsWebSite.AssemblyReference)) {
+                { "get_FullPath", args => path },
+                { "get_StrongName", args => AssemblyName.GetAssemblyName(path).FullName }
+            }.GetTransparentProxy();
+        }
+        object CreateDTE(string version, string[] references) {
+            object webSite = new ComObject(typeof(VsWebSite.VSWebSite)) {
+                { "get_References", args => new ComObject(typeof(VsWebSite.AssemblyReferences)) {
+                    { "get_Count", a => references.Length },
+                    { "Item", a => AssemblyReference(references[(int)a[0] - 1]) }
+                }.GetTransparentProxy() }
+            }.GetTransparentProxy();
             object project = new ComObject(typeof(Project)) {
-                { "get_CodeModel", args => CodeModel.Create(references) }
+                { "get_CodeModel", args => WebSite ? null : CodeModel.Create(references.Select(Assembly.LoadFrom)) },
+                { "get_Object", args => WebSite ? webSite : null }
             }.GetTransparentProxy();
             object projectItem = new ComObject(typeof(ProjectItem)) {
                 { "get_ContainingProject", args => project }

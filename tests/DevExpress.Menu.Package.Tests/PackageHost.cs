@@ -14,11 +14,11 @@ namespace DevExpress.Menu.Package.Tests {
         public const string Utm = "?utm_source=visualstudio&utm_medium=DXHelpAssistant&utm_campaign=onlinehelp";
         public static StringWriter Output { get; private set; }
 
-        public static VisualStudio Start(string version = "16.0") {
+        public static VisualStudio Start(string version = "16.0", string reference = "DevExpress.XtraGrid.v19.1.dll") {
             Registry.SetValue(NotificationsKey, "CanUseActivityXml", "1");
             Output = new StringWriter();
             Console.SetOut(Output);
-            VisualStudio visualStudio = new VisualStudio(version, new[] { "DevExpress.XtraGrid.v19.1.dll" });
+            VisualStudio visualStudio = new VisualStudio(version, new[] { reference });
             new VSPackage().StartServices(visualStudio, visualStudio, visualStudio);
             return visualStudio;
         }
