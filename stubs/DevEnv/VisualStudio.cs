@@ -33,6 +33,15 @@ namespace DevEnv {
         }
         public string[] Keywords { get; set; }
         public bool WebSite { get; set; }
+        public string DocumentPath { get; private set; }
+        public int CaretLine { get; private set; }
+        public int CaretColumn { get; private set; }
+
+        public void OpenDocument(string path, int caretLine, int caretColumn) {
+            DocumentPath = Path.GetFullPath(path);
+            CaretLine = caretLine;
+            CaretColumn = caretColumn;
+        }
 
         static string FindReference(string path) {
             return Path.GetFullPath(File.Exists(path) ? path : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, path));
@@ -79,7 +88,30 @@ namespace DevEnv {
                 { "get_ContextAttributes", args => contextAttributes.GetTransparentProxy() },
                 { "get_Events", args => new ComObject(typeof(Events)) { { "get_CommandEvents", a => commandEvents } }.GetTransparentProxy() },
                 { "get_ActiveWindow", args => new ComObject(typeof(Window)) { { "get_Project", a => project } }.GetTransparentProxy() },
-                { "get_ActiveDocument", args => new ComObject(typeof(Document)) { { "get_ProjectItem", a => projectItem } }.GetTransparentProxy() }
+                { "get_ActiveDocument", args => DocumentPath == null ? null : CreateDocument(projectItem) }
+            }.GetTransparentProxy();
+        }
+        object CreateDocument(object projectItem) {
+            object point = new ComObject(typeof(TextPoint)) {
+                { "CreateEditPoint", args => new ComObject(typeof(EditPoint)) {
+                    { "GetText", a => File.ReadAllText(DocumentPath) }
+                }.GetTransparentProxy() }
+            }.GetTransparentProxy();
+            object selection = new ComObject(typeof(TextSelection)) {
+                { "get_ActivePoint", args => new ComObject(typeof(VirtualPoint)) {
+                    { "get_Line", a => CaretLine },
+                    { "get_LineCharOffset", a => CaretColumn }
+                }.GetTransparentProxy() }
+            }.GetTransparentProxy();
+            object textDocument = new ComObject(typeof(TextDocument)) {
+                { "get_StartPoint", args => point },
+                { "get_EndPoint", args => point },
+                { "get_Selection", args => selection }
+            }.GetTransparentProxy();
+            return new ComObject(typeof(Document)) {
+                { "get_ProjectItem", args => projectItem },
+                { "get_FullName", args => DocumentPath },
+                { "Object", args => (string)args[0] == "TextDocument" ? textDocument : null }
             }.GetTransparentProxy();
         }
 

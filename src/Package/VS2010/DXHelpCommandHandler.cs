@@ -117,9 +117,34 @@ namespace DevExpress.HelpAssist
             return null;
         }
 
-        private void StartBrowserAsyncForDxBlazorContext(DTE2 dte, HelpContext context)
+        private async System.Threading.Tasks.Task StartBrowserAsyncForDxBlazorContext(DTE2 dte, HelpContext context)
         {
             IBlazorContextInfoProvider blazorContext = BlazorContext;
+            try
+            {
+                string helpKeyword = this.GetBlazorHelpKeyword(await blazorContext.GetActiveTypeNameAsync());
+                if (string.IsNullOrEmpty(helpKeyword))
+                {
+                    DevExpress.Diagnostics.Log.SendInfo("Can not determine Blazor help keyword", new object[0]);
+                    return;
+                }
+                string helpUrl = this.GetHelpUrl(dte, this.AddDXHelpKeyword(context, helpKeyword));
+                if (string.IsNullOrEmpty(helpUrl))
+                {
+                    DevExpress.Diagnostics.Log.SendInfo("Can not determine help url", new object[0]);
+                    return;
+                }
+                DevExpress.Diagnostics.Events.EventTracker.Send("HandleF1Help");
+                DevExpress.Diagnostics.Log.SendInfo("Help url: {0}", new object[] { helpUrl });
+                if (this.BrowserStart != null)
+                {
+                    this.BrowserStart.Start(helpUrl);
+                }
+            }
+            catch (Exception exception)
+            {
+                this.LogException(exception);
+            }
         }
 
         private bool IsF1HelpCommand(string guid, int id)

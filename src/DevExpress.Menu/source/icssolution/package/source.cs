@@ -66,6 +66,7 @@ namespace DevExpress.Menu.Package
 			helpCommandHandler.BrowserStart = browserStart;
 			helpCommandHandler.OnlineHelpCheck = new DefaultOnlineHelpCheck();
 			helpCommandHandler.HelpUrlProvider = new DefaultHelpUrlProvider();
+			helpCommandHandler.BlazorContext = new BlazorContextInfoProvider(dteProvider);
 			helpCommandHandler.Start();
 		}
 
