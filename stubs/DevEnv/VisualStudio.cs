@@ -139,13 +139,18 @@ namespace DevEnv {
             Print(cancelDefault ? "F1: Visual Studio's own help cancelled" : "F1: Visual Studio's own help shown");
             return cancelDefault;
         }
-        public MenuCommand RunCommand(int id, object argument) {
-            MenuCommand command = commandService.FindCommand(new CommandID(GuidList.guidCmdSet, id));
-            if(command == null)
+        public MenuCommand FindCommand(int id) {
+            return commandService.FindCommand(new CommandID(GuidList.guidCmdSet, id));
+        }
+        public void RunCommand(int id, object argument) {
+            MenuCommand command = FindCommand(id);
+            if(command == null) {
                 Print("Command {0}: not found", id);
-            else
+                return;
+            }
+            if(command.Enabled)
                 command.Invoke(argument);
-            return command;
+            Print("Command {0}: Visible {1}, Enabled {2}, Checked {3}", id, command.Visible, command.Enabled, command.Checked);
         }
     }
 }

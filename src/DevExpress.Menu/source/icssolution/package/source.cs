@@ -8,6 +8,7 @@ using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 using DevExpress.Diagnostics;
 using DevExpress.HelpAssist;
+using DevExpress.Notifications.VSPackage;
 
 namespace DevExpress.Menu.Package
 {
@@ -56,6 +57,9 @@ namespace DevExpress.Menu.Package
 		}
 
 		private DXHelpCommandHandler helpCommandHandler;
+		private NotificationsAssemblyResolver notificationsAssemblyResolver;
+		private DXVSNotificationService notificationService;
+		private NotificationsMenuItem notificationsMenuItem;
 
 		public void StartServices(IServiceProvider serviceProvider, IEnvDTEProvider dteProvider, IBrowserStart browserStart) {
 			VisulStudioActivityLog.Initialize(serviceProvider.GetService(typeof(SVsActivityLog)) as IVsActivityLog);
@@ -68,12 +72,24 @@ namespace DevExpress.Menu.Package
 			helpCommandHandler.HelpUrlProvider = new DefaultHelpUrlProvider();
 			helpCommandHandler.BlazorContext = new BlazorContextInfoProvider(dteProvider);
 			helpCommandHandler.Start();
+			notificationsAssemblyResolver = new NotificationsAssemblyResolver(Path.GetDirectoryName(typeof(VSPackage).Assembly.Location));
+			notificationsAssemblyResolver.Start();
+			notificationService = new DXVSNotificationService();
+			notificationService.Start(serviceProvider);
+			notificationsMenuItem = new NotificationsMenuItem(serviceProvider);
+			notificationsMenuItem.Start();
 		}
 
 		protected override void Dispose(bool disposing)
 		{
 			if(helpCommandHandler != null)
 				helpCommandHandler.Stop();
+			if(notificationsMenuItem != null)
+				notificationsMenuItem.Stop();
+			if(notificationService != null)
+				notificationService.Stop();
+			if(notificationsAssemblyResolver != null)
+				notificationsAssemblyResolver.Stop();
 			base.Dispose(disposing);
 		}
 
