@@ -128,18 +128,7 @@ namespace DevExpress.HelpAssist
                     DevExpress.Diagnostics.Log.SendInfo("Can not determine Blazor help keyword", new object[0]);
                     return;
                 }
-                string helpUrl = this.GetHelpUrl(dte, this.AddDXHelpKeyword(context, helpKeyword));
-                if (string.IsNullOrEmpty(helpUrl))
-                {
-                    DevExpress.Diagnostics.Log.SendInfo("Can not determine help url", new object[0]);
-                    return;
-                }
-                DevExpress.Diagnostics.Events.EventTracker.Send("HandleF1Help");
-                DevExpress.Diagnostics.Log.SendInfo("Help url: {0}", new object[] { helpUrl });
-                if (this.BrowserStart != null)
-                {
-                    this.BrowserStart.Start(helpUrl);
-                }
+                this.StartBrowser(dte, this.AddDXHelpKeyword(context, helpKeyword));
             }
             catch (Exception exception)
             {
@@ -240,25 +229,30 @@ namespace DevExpress.HelpAssist
                     this.StartBrowserAsyncForDxBlazorContext(applicationObject, context);
                     return true;
                 }
-                string helpUrl = this.GetHelpUrl(applicationObject, context);
-                if (string.IsNullOrEmpty(helpUrl))
-                {
-                    DevExpress.Diagnostics.Log.SendInfo("Can not determine help url", new object[0]);
-                    return false;
-                }
-                DevExpress.Diagnostics.Events.EventTracker.Send("HandleF1Help");
-                DevExpress.Diagnostics.Log.SendInfo("Help url: {0}", new object[] { helpUrl });
-                if (this.BrowserStart != null)
-                {
-                    this.BrowserStart.Start(helpUrl);
-                }
-                return true;
+                return this.StartBrowser(applicationObject, context);
             }
             catch (Exception exception)
             {
                 this.LogException(exception);
             }
             return false;
+        }
+
+        private bool StartBrowser(DTE2 applicationObject, HelpContext context)
+        {
+            string helpUrl = this.GetHelpUrl(applicationObject, context);
+            if (string.IsNullOrEmpty(helpUrl))
+            {
+                DevExpress.Diagnostics.Log.SendInfo("Can not determine help url", new object[0]);
+                return false;
+            }
+            DevExpress.Diagnostics.Events.EventTracker.Send("HandleF1Help");
+            DevExpress.Diagnostics.Log.SendInfo("Help url: {0}", new object[] { helpUrl });
+            if (this.BrowserStart != null)
+            {
+                this.BrowserStart.Start(helpUrl);
+            }
+            return true;
         }
 
         public static bool TryShowDXHelp(string helpKeyword)
