@@ -5,7 +5,7 @@ using Xunit;
 
 namespace DevExpress.Menu.Package.Tests {
     public class HelpUrlBuilderTests {
-        const string Utm = "?utm_source=visualstudio&utm_medium=DXHelpAssistant&utm_campaign=onlinehelp";
+        const string Utm = PackageHost.Utm;
 
         class Resolution : IHelpTypeResolutionService {
             public ElementTypeInfo Info;
