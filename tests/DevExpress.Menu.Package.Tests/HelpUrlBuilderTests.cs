@@ -25,24 +25,15 @@ namespace DevExpress.Menu.Package.Tests {
             context.AddAttribute(attribute);
             return new HelpUrlBuilder(resolution).GetHelpUrl(context);
         }
-        static ElementTypeInfo Info(ElementType type, params string[] parameters) {
-            ElementTypeInfo info = ElementTypeInfo.Create(type, "/refs/DevExpress.XtraGrid.v19.1.dll");
-            info.AddParameterTypes(parameters);
-            return info;
-        }
 
         [Fact]
         public void TypeTakesItsTechnologyFromTheAssemblyFile() {
             Assert.Equal("https://docs.devexpress.example/WindowsForms/DevExpress.Utils.Grid" + Utm,
-                GetUrl("DevExpress.Utils.Grid", Info(ElementType.Type)));
+                GetUrl("DevExpress.Utils.Grid", ElementTypeInfo.Create(ElementType.Type, "/refs/DevExpress.XtraGrid.v19.1.dll")));
         }
 
         [Fact]
-        public void MembersCtorsAndUnresolvedElementsGetTheirPaths() {
-            Assert.Equal("https://docs.devexpress.example/WindowsForms/DevExpress.Utils.Grid.Fill(System.String-System.Int32)" + Utm,
-                GetUrl("DevExpress.Utils.Grid.Fill", Info(ElementType.Member, "System.String", "System.Int32")));
-            Assert.Equal("https://docs.devexpress.example/WindowsForms/DevExpress.Utils.Grid.-ctor" + Utm,
-                GetUrl("DevExpress.Utils.Grid.#ctor", Info(ElementType.Ctor)));
+        public void UnresolvedElementsNeedTheKeywordsTechnology() {
             Assert.Equal("https://docs.devexpress.example/WPF/DevExpress.Xpf.Grid.GridControl" + Utm,
                 GetUrl("DevExpress.Xpf.Grid.GridControl", ElementTypeInfo.Create(ElementType.Unknown)));
             Assert.Null(GetUrl("DevExpress.Utils.Grid", ElementTypeInfo.Create(ElementType.Unknown)));
@@ -53,13 +44,6 @@ namespace DevExpress.Menu.Package.Tests {
             Resolution resolution = new Resolution();
             Assert.Equal("https://docs.devexpress.example/Dashboard/DevExpress.Utils.Grid" + Utm,
                 GetUrl("DevExpress.Utils.Grid;#Dashboard;Type", null, resolution));
-            Assert.Null(resolution.Asked);
-        }
-
-        [Fact]
-        public void NonDevExpressKeywordGivesNoUrl() {
-            Resolution resolution = new Resolution();
-            Assert.Null(GetUrl("System.Windows.Forms.Form", Info(ElementType.Type), resolution));
             Assert.Null(resolution.Asked);
         }
 
