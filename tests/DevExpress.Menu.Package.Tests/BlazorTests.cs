@@ -6,7 +6,7 @@ using Xunit;
 namespace DevExpress.Menu.Package.Tests {
     public class BlazorTests : IDisposable {
         const string Docs = "https://docs.devexpress.example/Blazor/";
-        const string Page = "@page \"/\"\n<div class=\"grid\">\n<DxGrid Data=\"@forecasts\"\n        ShowFilterRow=\"true\">\n</DxGrid>\n</div>\n";
+        const string Page = "@page \"/\"\n<div class=\"grid\">\n<DxGrid Data=\"@forecasts\"\n        ShowFilterRow=\"true\">\n</DxGrid>\n</div>\n<DxChart_Line Data=\"@forecasts\" />\n";
         readonly string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
 
         public BlazorTests() {
@@ -32,6 +32,7 @@ namespace DevExpress.Menu.Package.Tests {
         [Theory]
         [InlineData(3, 10, "DevExpress.Blazor.DxGrid.Data")]
         [InlineData(4, 12, "DevExpress.Blazor.DxGrid.ShowFilterRow")]
+        [InlineData(7, 16, "DevExpress.Blazor.DxChart_Line.Data")]
         [InlineData(3, 16, null)]
         [InlineData(2, 3, null)]
         public void F1InComponentTagFindsAttributeNamesOnly(int line, int column, string path) {

@@ -52,6 +52,9 @@ namespace DevExpress.Menu.Package.Tests {
             TypeName name;
             Assert.True(TypeName.TryParse("DevExpress.Blazor.DxGrid<TItem, TKey>", out name));
             Assert.Equal("DevExpress.Blazor.DxGrid`2", name.GetMetaDataName());
+            Assert.True(TypeName.TryParse("DevExpress.Blazor.DxChart_Line<My_Item>", out name));
+            Assert.Equal("DevExpress.Blazor.DxChart_Line`1", name.GetMetaDataName());
+            Assert.False(TypeName.TryParse("DevExpress.Blazor.DxGrid<int[]>", out name));
             System.Collections.Generic.IEnumerable<TypeName> names;
             Assert.True(TypeName.TryParseNames("System.Object DevExpress.Blazor.DxList<T>", out names));
             Assert.Equal("DevExpress.Blazor.DxList`1", names.Last().GetMetaDataName());

@@ -32,7 +32,7 @@ namespace DevExpress.HelpAssist.TypeResolution {
                 if(index >= input.Length)
                     break;
                 char ch = input[index];
-                if(Char.IsLetterOrDigit(ch)) {
+                if(Char.IsLetterOrDigit(ch) || ch == '_') {
                     if(nameBuilder.Length > 0) {
                         if(hasSpaces && !lastDotChar)
                             break;
@@ -65,6 +65,8 @@ namespace DevExpress.HelpAssist.TypeResolution {
                             process = false;
                             ++index;
                         }
+                        else
+                            return false;
                     }
                     if(!process)
                         break;
