@@ -51,12 +51,14 @@ namespace DevExpress.Menu {
             if(!CanResolveAssembly(assemblyName))
                 return null;
             Assembly resultAssembly = null;
-            if(assemblyMap.TryGetValue(assemblyName, out resultAssembly))
+            lock(assemblyMap) {
+                if(assemblyMap.TryGetValue(assemblyName, out resultAssembly))
+                    return resultAssembly;
+                assemblyMap.Add(assemblyName, resultAssembly);
+                resultAssembly = TryToResolveNewAssembly(assemblyName);
+                assemblyMap[assemblyName] = resultAssembly;
                 return resultAssembly;
-            assemblyMap.Add(assemblyName, resultAssembly);
-            resultAssembly = TryToResolveNewAssembly(assemblyName);
-            assemblyMap[assemblyName] = resultAssembly;
-            return resultAssembly;
+            }
         }
         private Assembly ehCurrentDomainAssemblyResolve(object sender, ResolveEventArgs args) {
             try {

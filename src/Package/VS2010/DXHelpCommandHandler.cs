@@ -323,7 +323,7 @@ namespace DevExpress.HelpAssist
         {
             if (mInstance != null)
             {
-                this.Stop();
+                mInstance.Stop();
             }
             mInstance = this;
             this.StartCommandEvents();

@@ -59,9 +59,9 @@ namespace DevExpress.Diagnostics
             {
                 try
                 {
-                    this.SendMessage(LogLevel.Error, exception.Message, new object[0]);
-                    this.SendMessage(LogLevel.Error, exception.Source, new object[0]);
-                    this.SendMessage(LogLevel.Error, exception.StackTrace, new object[0]);
+                    this.SendMessage(LogLevel.Error, "{0}", new object[] { exception.Message });
+                    this.SendMessage(LogLevel.Error, "{0}", new object[] { exception.Source });
+                    this.SendMessage(LogLevel.Error, "{0}", new object[] { exception.StackTrace });
                     if (exception.InnerException != null)
                     {
                         this.SendException(exception.InnerException);
