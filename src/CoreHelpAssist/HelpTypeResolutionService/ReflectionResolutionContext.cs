@@ -6,7 +6,7 @@ using System.Reflection;
 namespace DevExpress.HelpAssist.TypeResolution {
 
     [Serializable]
-    class DefaultReflectionTypeFiner : IReflectionTypeFiner {
+    class DefaultReflectionTypeFinder : IReflectionTypeFinder {
         public Type GetType(string assemblyFullPath, string typeFullName) {
             try {
                 Assembly assembly = Assembly.ReflectionOnlyLoadFrom(assemblyFullPath);
@@ -23,15 +23,15 @@ namespace DevExpress.HelpAssist.TypeResolution {
     [Serializable]
     class ReflectionResolutionContext : ITypeResolution {
         private const string StrDevExpress = "DevExpress.";
-        private IReflectionTypeFiner typeFinder;
+        private IReflectionTypeFinder typeFinder;
         public ReflectionResolutionContext() {
         }
-        public ReflectionResolutionContext(IReflectionTypeFiner typeFinder) {
+        public ReflectionResolutionContext(IReflectionTypeFinder typeFinder) {
             this.typeFinder = typeFinder;
         }
-        private IReflectionTypeFiner GetTypeFinder() {
+        private IReflectionTypeFinder GetTypeFinder() {
             if (typeFinder == null) {
-                typeFinder = new DefaultReflectionTypeFiner();
+                typeFinder = new DefaultReflectionTypeFinder();
             }
             return typeFinder;
         }
@@ -47,7 +47,7 @@ namespace DevExpress.HelpAssist.TypeResolution {
             try {
                 if (!IsDevExpressAssembly(reference))
                     return null;
-                IReflectionTypeFiner finder = GetTypeFinder();
+                IReflectionTypeFinder finder = GetTypeFinder();
                 if (finder == null)
                     return null;
                 Type type = finder.GetType(reference.FullPath, fullName);

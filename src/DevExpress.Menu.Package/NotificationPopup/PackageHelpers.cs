@@ -47,7 +47,7 @@ namespace DevExpress.Menu {
             }
             return null;
         }
-        private Assembly TryToResovleAssembly(string assemblyName) {
+        private Assembly TryToResolveAssembly(string assemblyName) {
             if(!CanResolveAssembly(assemblyName))
                 return null;
             Assembly resultAssembly = null;
@@ -62,7 +62,7 @@ namespace DevExpress.Menu {
         }
         private Assembly ehCurrentDomainAssemblyResolve(object sender, ResolveEventArgs args) {
             try {
-                return TryToResovleAssembly(args.Name);
+                return TryToResolveAssembly(args.Name);
             } catch(Exception) {
             }
             return null;

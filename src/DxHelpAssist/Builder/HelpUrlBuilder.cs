@@ -46,7 +46,7 @@ namespace DevExpress.HelpAssist {
             }
             return result;
         }
-        string GetDXHelpKeywodValue(HelpContext context) {
+        string GetDXHelpKeywordValue(HelpContext context) {
             return GetKeywordValue(context, StrDXHelpKeyword);
         }
         string GetFirstKeywordValue(HelpContext context) {
@@ -257,7 +257,7 @@ namespace DevExpress.HelpAssist {
         public string GetHelpUrl(HelpContext context) {
             if(context == null)
                 return null;
-            string keyword = GetDXHelpKeywodValue(context);
+            string keyword = GetDXHelpKeywordValue(context);
             if(string.IsNullOrEmpty(keyword))
                 keyword = GetFirstKeywordValue(context);
             if(string.IsNullOrEmpty(keyword)) {

@@ -4,14 +4,14 @@ namespace DevExpress.Diagnostics
     using Microsoft.VisualStudio.Shell.Interop;
     using System;
 
-    public class VisulStudioActivityLog : ILogListener
+    public class VisualStudioActivityLog : ILogListener
     {
         private IVsActivityLog log;
         private const string StrLogSource = "DevExpressMenu";
         private const string StrRegKey = @"HKEY_CURRENT_USER\SOFTWARE\DevExpress\Notifications";
         private const string StrKeyName = "CanUseActivityXml";
         private string source;
-        private static VisulStudioActivityLog vsActivityLogListener;
+        private static VisualStudioActivityLog vsActivityLogListener;
 
         private __ACTIVITYLOG_ENTRYTYPE GetActivityLogEntryType(LogLevel level)
         {
@@ -42,7 +42,7 @@ namespace DevExpress.Diagnostics
                 {
                     source = "DevExpressMenu";
                 }
-                vsActivityLogListener = new VisulStudioActivityLog();
+                vsActivityLogListener = new VisualStudioActivityLog();
                 vsActivityLogListener.Start(log, source);
                 IRegistryService service = new RegistryServiceImpl();
                 string str = string.Empty;

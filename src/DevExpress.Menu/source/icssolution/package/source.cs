@@ -62,7 +62,7 @@ namespace DevExpress.Menu.Package
 		private NotificationsMenuItem notificationsMenuItem;
 
 		public void StartServices(IServiceProvider serviceProvider, IEnvDTEProvider dteProvider, IBrowserStart browserStart) {
-			VisulStudioActivityLog.Initialize(serviceProvider.GetService(typeof(SVsActivityLog)) as IVsActivityLog);
+			VisualStudioActivityLog.Initialize(serviceProvider.GetService(typeof(SVsActivityLog)) as IVsActivityLog);
 			DXHelpCommandHandler.InitializeCommands(serviceProvider);
 			helpCommandHandler = new DXHelpCommandHandler();
 			helpCommandHandler.ServiceProvider = serviceProvider;

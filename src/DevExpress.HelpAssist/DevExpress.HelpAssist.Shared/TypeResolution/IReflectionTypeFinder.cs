@@ -2,7 +2,7 @@ using System;
 
 namespace DevExpress.HelpAssist.TypeResolution
 {
-    public interface IReflectionTypeFiner
+    public interface IReflectionTypeFinder
     {
         Type GetType(string assemblyFullPath, string typeFullName);
     }
