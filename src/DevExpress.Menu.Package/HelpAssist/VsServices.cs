@@ -11,11 +11,11 @@ namespace DevExpress.HelpAssist {
         int QueryService(ref Guid guidService, ref Guid riid, out IntPtr ppvObject) {
             ppvObject = IntPtr.Zero;
             if(serviceProvider == null)
-                return unchecked((int)0x80004005);
+                return VSConstants.E_FAIL;
             ppvObject = IntPtr.Zero;
             Microsoft.VisualStudio.OLE.Interop.IServiceProvider ssp = serviceProvider.GetService(typeof(SDTE)) as Microsoft.VisualStudio.OLE.Interop.IServiceProvider;
             if(ssp == null)
-                return unchecked((int)0x80004005);
+                return VSConstants.E_FAIL;
             return ssp.QueryService(ref guidService, ref riid, out ppvObject);
         }
         object QueryService(Guid serviceId, Guid interfaceId) {

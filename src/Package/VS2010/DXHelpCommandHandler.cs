@@ -5,6 +5,7 @@ namespace DevExpress.HelpAssist
     using DevExpress.HelpAssist.TypeResolution;
     using EnvDTE;
     using EnvDTE80;
+    using Microsoft.VisualStudio;
     using Microsoft.VisualStudio.Shell;
     using System;
     using System.Collections.Generic;
@@ -138,7 +139,7 @@ namespace DevExpress.HelpAssist
 
         private bool IsF1HelpCommand(string guid, int id)
         {
-            return ((guid == "{5EFC7975-14BC-11CF-9B2B-00AA00573819}") && (id == 0x179));
+            return ((guid == StandardCommandSet97) && (id == (int)VSConstants.VSStd97CmdID.F1Help));
         }
 
         private bool IsPossibleDxBlazorContext(HelpContext context)
@@ -162,7 +163,7 @@ namespace DevExpress.HelpAssist
                 return context;
             }
             HelpContextAttribute attribute = new HelpContextAttribute();
-            attribute.Name = "DXHelpKeyword";
+            attribute.Name = StrDXHelpKeyword;
             attribute.AddValues(new string[] { helpKeyword });
             context.AddAttribute(attribute);
             return context;

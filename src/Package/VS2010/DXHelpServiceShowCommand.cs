@@ -21,7 +21,7 @@ namespace DevExpress.HelpAssist
             OleMenuCommandService service = ((IServiceProvider) serviceProvider).GetService(typeof(IMenuCommandService)) as OleMenuCommandService;
             if (service != null)
             {
-                CommandID rgcmdid = new CommandID(DevExpress.Menu.Package.GuidList.guidCmdSet, 0x4010);
+                CommandID rgcmdid = new CommandID(DevExpress.Menu.Package.GuidList.guidCmdSet, CommandId);
                 OleMenuCommand mi = new OleMenuCommand(new EventHandler(this.ShowHelpCommandHandler), rgcmdid) {
                     ParametersDescription = "HelpKeyword"
                 };

@@ -43,13 +43,13 @@ namespace DevExpress.HelpAssist
 
         public bool KeywordValueEquals(int index, string value)
         {
-            string attributeValue = this.GetAttributeValue("Keyword", index);
+            string attributeValue = this.GetAttributeValue(StrKeyword, index);
             return ((attributeValue != null) && (string.Compare(attributeValue, value, false) == 0));
         }
 
         public bool KeywordValueStartsWith(int index, string value)
         {
-            string attributeValue = this.GetAttributeValue("Keyword", index);
+            string attributeValue = this.GetAttributeValue(StrKeyword, index);
             return ((attributeValue != null) && attributeValue.StartsWith(value));
         }
 

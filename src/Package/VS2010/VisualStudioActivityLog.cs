@@ -31,7 +31,7 @@ namespace DevExpress.Diagnostics
 
         public static void Initialize(IVsActivityLog log)
         {
-            Initialize(log, "DevExpressMenu");
+            Initialize(log, StrLogSource);
         }
 
         public static void Initialize(IVsActivityLog log, string source)
@@ -40,13 +40,13 @@ namespace DevExpress.Diagnostics
             {
                 if (string.IsNullOrEmpty(source))
                 {
-                    source = "DevExpressMenu";
+                    source = StrLogSource;
                 }
                 vsActivityLogListener = new VisualStudioActivityLog();
                 vsActivityLogListener.Start(log, source);
                 IRegistryService service = new RegistryServiceImpl();
                 string str = string.Empty;
-                if (service.TryGetLocalMachineStringValue(@"HKEY_CURRENT_USER\SOFTWARE\DevExpress\Notifications", "CanUseActivityXml", out str) && (str == "1"))
+                if (service.TryGetLocalMachineStringValue(StrRegKey, StrKeyName, out str) && (str == "1"))
                 {
                     Log.AddLogListener(vsActivityLogListener);
                 }
