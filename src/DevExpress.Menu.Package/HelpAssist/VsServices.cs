@@ -172,7 +172,7 @@ namespace DevExpress.HelpAssist {
                 ts.iEndLine = iEndLine;
                 ts.iEndIndex = iEndIndex;
                 var tsArr = new[] { ts };
-                result = contextProvider.UpdateLanguageContext((uint)_LANGCTX_OPTIONS2.LCO_INCLUDE_SELECTION, textLines, tsArr, userContext);
+                result = contextProvider.UpdateLanguageContext((uint)LanguageContextHint.LCH_F1_HELP, textLines, tsArr, userContext);
                 if(ErrorHandler.Failed(result))
                     return false;
                 return true;
