@@ -263,9 +263,7 @@ namespace DevExpress.HelpAssist.TypeResolution {
             if (codeModel == null)
                 return null;
             try {
-                EnvDTE.CodeType type = null;
-                type = codeModel.CodeTypeFromFullName(fullName);
-                return type;
+                return codeModel.CodeTypeFromFullName(fullName);
             } catch (Exception ex) {
                 DevExpress.Diagnostics.Log.SendException(ex);
                 return null;

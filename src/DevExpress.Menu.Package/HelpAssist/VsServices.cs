@@ -12,7 +12,6 @@ namespace DevExpress.HelpAssist {
             ppvObject = IntPtr.Zero;
             if(serviceProvider == null)
                 return VSConstants.E_FAIL;
-            ppvObject = IntPtr.Zero;
             Microsoft.VisualStudio.OLE.Interop.IServiceProvider ssp = serviceProvider.GetService(typeof(SDTE)) as Microsoft.VisualStudio.OLE.Interop.IServiceProvider;
             if(ssp == null)
                 return VSConstants.E_FAIL;
@@ -23,10 +22,8 @@ namespace DevExpress.HelpAssist {
                 return null;
             IntPtr ppvObject;
             int hr = QueryService(ref serviceId, ref interfaceId, out ppvObject);
-            if(hr < 0) {
-                string s = string.Format("Error {0:hr} returned when querying for service '{1:b}' with interface '{2:b}'.", hr, serviceId, interfaceId);
+            if(hr < 0)
                 return null;
-            }
             return MarshalEx.GetObjectForIUnknownAndRelease(ppvObject);
         }
         public VsServices(System.IServiceProvider serviceProvider) {

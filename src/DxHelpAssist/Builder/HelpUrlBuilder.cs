@@ -224,7 +224,7 @@ namespace DevExpress.HelpAssist {
             HelpUrlInfo res = new HelpUrlInfo();
             res.Technology = args.Technology;
             res.PathToAPI = null;
-            if(args.ElementType == DevExpress.HelpAssist.TypeResolution.ElementType.Unknown) {
+            if(args.ElementType == ElementType.Unknown) {
                 var resolution = typeResolution.ResolveElementTypeByFullName(args.Keyword);
                 string[] parameters = new string[0];
                 if(resolution != null) {
@@ -279,8 +279,7 @@ namespace DevExpress.HelpAssist {
                 Log.SendInfo("Can not determine help url info");
                 return null;
             }
-            string postfix = StrUtmPostfix;
-            return StrBaseUrl + helpUrlInfo.Technology + StrSlash + helpUrlInfo.PathToAPI + postfix;
+            return StrBaseUrl + helpUrlInfo.Technology + StrSlash + helpUrlInfo.PathToAPI + StrUtmPostfix;
         }
         class HelpUrlArgs {
             public string Keyword {

@@ -277,8 +277,7 @@ namespace DevExpress.HelpAssist
         public string ReplaceVersionPart(string assemblyName) {
             if(string.IsNullOrEmpty(assemblyName))
                 return string.Empty;
-            string pattern = StrVersionPattern;
-            return System.Text.RegularExpressions.Regex.Replace(assemblyName, pattern, StrVersionReplacementPattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            return System.Text.RegularExpressions.Regex.Replace(assemblyName, StrVersionPattern, StrVersionReplacementPattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
         }
         public TechnologyType GetAssemblyTechnology(string assemblyName) {
             if(string.IsNullOrEmpty(assemblyName))

@@ -78,42 +78,41 @@ namespace DevExpress.HelpAssist
 
         private string GetBlazorHelpKeyword(BlazorContextInfo blazorContextInfo)
         {
-            string str;
+            string typeName;
             if ((blazorContextInfo == null) || string.IsNullOrEmpty(blazorContextInfo.TypeName))
             {
                 return null;
             }
             if (!blazorContextInfo.IsTypeName)
             {
-                str = blazorContextInfo.TypeName;
-                IEnumerable<TypeName> names = null;
-                if (TypeName.TryParseNames(str, out names))
+                typeName = blazorContextInfo.TypeName;
+                IEnumerable<TypeName> names;
+                if (TypeName.TryParseNames(typeName, out names))
                 {
-                    TypeName name2 = names.LastOrDefault<TypeName>();
-                    if (name2 == null)
+                    TypeName lastName = names.LastOrDefault();
+                    if (lastName == null)
                     {
                         return null;
                     }
-                    string metaDataName = name2.GetMetaDataName();
-                    string str3 = metaDataName;
+                    string helpKeyword = lastName.GetMetaDataName();
                     if (!string.IsNullOrEmpty(blazorContextInfo.PropName))
                     {
-                        str3 = str3 + "." + blazorContextInfo.PropName;
+                        helpKeyword = helpKeyword + "." + blazorContextInfo.PropName;
                     }
-                    return str3;
+                    return helpKeyword;
                 }
-                Log.SendInfo("Can not parse type name: " + str, new object[0]);
+                Log.SendInfo("Can not parse type name: " + typeName);
             }
             else
             {
-                str = blazorContextInfo.TypeName;
-                TypeName name3 = null;
-                if (!TypeName.TryParse(str, out name3))
+                typeName = blazorContextInfo.TypeName;
+                TypeName name;
+                if (!TypeName.TryParse(typeName, out name))
                 {
-                    Log.SendInfo("Can not parse type name: " + str, new object[0]);
+                    Log.SendInfo("Can not parse type name: " + typeName);
                     return null;
                 }
-                return name3.GetMetaDataName();
+                return name.GetMetaDataName();
             }
             return null;
         }
@@ -126,7 +125,7 @@ namespace DevExpress.HelpAssist
                 string helpKeyword = this.GetBlazorHelpKeyword(await blazorContext.GetActiveTypeNameAsync());
                 if (string.IsNullOrEmpty(helpKeyword))
                 {
-                    DevExpress.Diagnostics.Log.SendInfo("Can not determine Blazor help keyword", new object[0]);
+                    Log.SendInfo("Can not determine Blazor help keyword");
                     return;
                 }
                 this.StartBrowser(dte, this.AddDXHelpKeyword(context, helpKeyword));
@@ -181,14 +180,14 @@ namespace DevExpress.HelpAssist
 
         internal bool HandleF1HelpCommand(string helpKeyword)
         {
-            string str;
+            string message;
             try
             {
-                DevExpress.Diagnostics.Log.SendInfo("Processing help command", new object[0]);
+                Log.SendInfo("Processing help command");
                 DTE2 applicationObject = this.GetApplicationObject();
                 if (applicationObject == null)
                 {
-                    DevExpress.Diagnostics.Log.SendInfo("Can not obtain dte object", new object[0]);
+                    Log.SendInfo("Can not obtain dte object");
                     return false;
                 }
                 if (this.UseOnlineHelp(applicationObject))
@@ -200,19 +199,19 @@ namespace DevExpress.HelpAssist
                     }
                     if (this.ShowHelp(context))
                     {
-                        DevExpress.Diagnostics.Log.SendInfo("Help command was processed", new object[0]);
+                        Log.SendInfo("Help command was processed");
                         return true;
                     }
                     return false;
                 }
-                str = "Online help is not enabled";
+                message = "Online help is not enabled";
             }
             catch (Exception exception)
             {
                 this.LogException(exception);
                 return false;
             }
-            DevExpress.Diagnostics.Log.SendInfo(str, new object[0]);
+            Log.SendInfo(message);
             return false;
         }
 
@@ -244,11 +243,11 @@ namespace DevExpress.HelpAssist
             string helpUrl = this.GetHelpUrl(applicationObject, context);
             if (string.IsNullOrEmpty(helpUrl))
             {
-                DevExpress.Diagnostics.Log.SendInfo("Can not determine help url", new object[0]);
+                Log.SendInfo("Can not determine help url");
                 return false;
             }
-            DevExpress.Diagnostics.Events.EventTracker.Send("HandleF1Help");
-            DevExpress.Diagnostics.Log.SendInfo("Help url: {0}", new object[] { helpUrl });
+            EventTracker.Send("HandleF1Help");
+            Log.SendInfo("Help url: {0}", helpUrl);
             if (this.BrowserStart != null)
             {
                 this.BrowserStart.Start(helpUrl);
@@ -293,7 +292,7 @@ namespace DevExpress.HelpAssist
         private void StartCommandEvents()
         {
             DTE2 applicationObject = this.GetApplicationObject();
-            if (!((applicationObject == null) || (applicationObject.Events == null)))
+            if ((applicationObject != null) && (applicationObject.Events != null))
             {
                 this.commandEvents = applicationObject.Events.CommandEvents["{00000000-0000-0000-0000-000000000000}", 0];
                 if (this.commandEvents != null)
@@ -314,10 +313,10 @@ namespace DevExpress.HelpAssist
 
         private void SubscribeDteEvent(string eventHandlerName, Type eventOwnerType, string eventName)
         {
-            MethodInfo method = base.GetType().GetMethod(eventHandlerName, BindingFlags.Static | BindingFlags.NonPublic);
-            EventInfo event2 = eventOwnerType.GetEvent(eventName);
-            Delegate handler = Delegate.CreateDelegate(event2.EventHandlerType, method);
-            event2.AddEventHandler(this.commandEvents, handler);
+            MethodInfo method = GetType().GetMethod(eventHandlerName, BindingFlags.Static | BindingFlags.NonPublic);
+            EventInfo eventInfo = eventOwnerType.GetEvent(eventName);
+            Delegate handler = Delegate.CreateDelegate(eventInfo.EventHandlerType, method);
+            eventInfo.AddEventHandler(this.commandEvents, handler);
         }
 
         public void Start()
@@ -341,10 +340,10 @@ namespace DevExpress.HelpAssist
 
         private void UnsubscribeDteEvent(string eventHandlerName, Type eventOwnerType, string eventName)
         {
-            MethodInfo method = base.GetType().GetMethod(eventHandlerName, BindingFlags.Static | BindingFlags.NonPublic);
-            EventInfo event2 = eventOwnerType.GetEvent(eventName);
-            Delegate handler = Delegate.CreateDelegate(event2.EventHandlerType, method);
-            event2.RemoveEventHandler(this.commandEvents, handler);
+            MethodInfo method = GetType().GetMethod(eventHandlerName, BindingFlags.Static | BindingFlags.NonPublic);
+            EventInfo eventInfo = eventOwnerType.GetEvent(eventName);
+            Delegate handler = Delegate.CreateDelegate(eventInfo.EventHandlerType, method);
+            eventInfo.RemoveEventHandler(this.commandEvents, handler);
         }
     }
 }

@@ -51,14 +51,14 @@ namespace DevExpress.HelpAssist
                 {
                     inValue = args.InValue as string;
                 }
-                Log.SendInfo("DXHelpServiceShowCommand", new object[0]);
+                Log.SendInfo("DXHelpServiceShowCommand");
                 if (!DXHelpCommandHandler.TryShowDXHelp(inValue))
                 {
-                    Log.SendInfo("Can not show help", new object[0]);
+                    Log.SendInfo("Can not show help");
                 }
                 else
                 {
-                    Log.SendInfo("Help shown", new object[0]);
+                    Log.SendInfo("Help shown");
                 }
             }
             catch (Exception exception)

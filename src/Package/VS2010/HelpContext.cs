@@ -34,11 +34,11 @@ namespace DevExpress.HelpAssist
         public string GetAttributeValue(string name, int valueIndex)
         {
             HelpContextAttribute attribute = this.GetAttribute(name);
-            if (((attribute == null) || (attribute.Values == null)) || ((valueIndex < 0) || (valueIndex >= attribute.Values.Count<string>())))
+            if (((attribute == null) || (attribute.Values == null)) || ((valueIndex < 0) || (valueIndex >= attribute.Values.Count())))
             {
                 return null;
             }
-            return attribute.Values.ElementAt<string>(valueIndex);
+            return attribute.Values.ElementAt(valueIndex);
         }
 
         public bool KeywordValueEquals(int index, string value)

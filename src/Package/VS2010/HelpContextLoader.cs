@@ -16,9 +16,9 @@ namespace DevExpress.HelpAssist
                 return null;
             }
             List<string> values = new List<string>();
-            foreach (string str in (ICollection) contextAttribute.Values)
+            foreach (string value in (ICollection) contextAttribute.Values)
             {
-                values.Add(str);
+                values.Add(value);
             }
             HelpContextAttribute attribute = new HelpContextAttribute();
             attribute.Name = contextAttribute.Name;

@@ -45,8 +45,8 @@ namespace DevExpress.Diagnostics
                 vsActivityLogListener = new VisualStudioActivityLog();
                 vsActivityLogListener.Start(log, source);
                 IRegistryService service = new RegistryServiceImpl();
-                string str = string.Empty;
-                if (service.TryGetLocalMachineStringValue(StrRegKey, StrKeyName, out str) && (str == "1"))
+                string value;
+                if (service.TryGetLocalMachineStringValue(StrRegKey, StrKeyName, out value) && (value == "1"))
                 {
                     Log.AddLogListener(vsActivityLogListener);
                 }
@@ -59,9 +59,9 @@ namespace DevExpress.Diagnostics
             {
                 try
                 {
-                    this.SendMessage(LogLevel.Error, "{0}", new object[] { exception.Message });
-                    this.SendMessage(LogLevel.Error, "{0}", new object[] { exception.Source });
-                    this.SendMessage(LogLevel.Error, "{0}", new object[] { exception.StackTrace });
+                    this.SendMessage(LogLevel.Error, "{0}", exception.Message);
+                    this.SendMessage(LogLevel.Error, "{0}", exception.Source);
+                    this.SendMessage(LogLevel.Error, "{0}", exception.StackTrace);
                     if (exception.InnerException != null)
                     {
                         this.SendException(exception.InnerException);
@@ -80,7 +80,7 @@ namespace DevExpress.Diagnostics
                 try
                 {
                     __ACTIVITYLOG_ENTRYTYPE logEntryType = this.GetActivityLogEntryType(level);
-                    int hr = this.log.LogEntry((uint) logEntryType, this.source, string.Format(message, args));
+                    this.log.LogEntry((uint) logEntryType, this.source, string.Format(message, args));
                 }
                 catch (Exception)
                 {

@@ -13,8 +13,8 @@ namespace DevExpress.HelpAssist.TypeResolution {
         }
         private bool CheckAssemblyName(Assembly assembly, string name) {
             AssemblyName assemblyName = assembly.GetName();
-            AssemblyName assemblyName2 = new AssemblyName(name);
-            return string.Compare(assemblyName.Name, assemblyName2.Name, true) == 0;
+            AssemblyName requestedName = new AssemblyName(name);
+            return string.Compare(assemblyName.Name, requestedName.Name, true) == 0;
         }
         private Assembly ehAssemblyResolve(object sender, ResolveEventArgs args) {
             try {
